@@ -100,7 +100,7 @@ namespace Torvotor
         }
         public static void OpenWebsite(string URL)
         {
-            Process p = new Process();
+            using Process p = new Process();
             // The browser is started by executable name, so it must be findable by the shell.
             p.StartInfo.FileName = "chrome.exe";
             p.StartInfo.Arguments = URL;
