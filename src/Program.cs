@@ -70,8 +70,8 @@ namespace Torvotor
                         synth.SelectVoiceByHints(VoiceGender.Male);
                         // Next(7) yields 0 to 6, matching the seven entries; adding lines needs
                         // this bound raised.
-                        string huetring = Overheating[rand.Next(7)];
-                        Speak(huetring, VoiceGender.Male);
+                        string overheatingLine = Overheating[rand.Next(7)];
+                        Speak(overheatingLine, VoiceGender.Male);
                         OpenWebsite("http://youtu.be/b9vM6sfIGG0");
                     }
                     else
