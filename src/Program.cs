@@ -68,9 +68,7 @@ namespace Torvotor
                     if (cpu == 100)
                     {
                         synth.SelectVoiceByHints(VoiceGender.Male);
-                        // Next(7) yields 0 to 6, matching the seven entries; adding lines needs
-                        // this bound raised.
-                        string overheatingLine = Overheating[rand.Next(7)];
+                        string overheatingLine = Overheating[rand.Next(Overheating.Count)];
                         Speak(overheatingLine, VoiceGender.Male);
                         OpenWebsite("http://youtu.be/b9vM6sfIGG0");
                     }
